@@ -1,0 +1,116 @@
+using AlreNor.Libs.JSON;
+using AlreNor.Services.MetaGame.Shop;
+using System;
+namespace AlreNor.Services.MetaGame.Money
+{
+	public class Transaction : JSONBasedClass
+	{
+		public CURRENCY Currency
+		{
+			get;
+			private set;
+		}
+
+		public int Balance
+		{
+			get;
+			private set;
+		}
+
+		public int Amount
+		{
+			get;
+			private set;
+		}
+
+		public TransactionSource TransactionSource
+		{
+			get;
+			private set;
+		}
+
+		public DateTime Date
+		{
+			get;
+			private set;
+		}
+
+		public Transaction()
+		{
+		}
+
+		public Transaction(JSONObject json)
+		{
+			this.Init(json);
+		}
+
+		public Transaction(CURRENCY currency, int amount, TransactionSource transactionSource)
+		{
+			Currency = currency;
+			Amount = amount;
+			TransactionSource = transactionSource;
+			Date = DateTime.Now;
+		}
+
+		public override void Init(JSONObject json)
+		{
+			if (json["coins"])
+			{
+				Balance = json["coins"].AsInt;
+				Currency = CURRENCY.COINS;
+			}
+			else if (json["premium_currency"])
+			{
+				Balance = json["premium_currency"].AsInt;
+				Currency = CURRENCY.PREMIUM;
+			}
+			else if (json["soft_currency"])
+			{
+				Balance = json["soft_currency"].AsInt;
+				Currency = CURRENCY.SOFT;
+			}
+			JSONObject asObject = json["coins_transaction"].AsObject;
+			Amount = asObject["amout"].AsInt;
+			TransactionSource = (TransactionSource)asObject["source"].AsInt;
+			Date = new DateTime((long)asObject["date"].AsInt);
+		}
+
+		public override JSONObject ToJSON()
+		{
+			JSONObject jSONObject = new JSONObject
+			{
+				{
+					"coin_transactions",
+					new JSONObject
+					{
+						{
+							"amount",
+							Amount
+						},
+						{
+							"source",
+							(int)TransactionSource
+						},
+						{
+							"date",
+							(int)Date.Subtract(new DateTime(1970, 1, 1)).TotalSeconds
+						}
+					}
+				}
+			};
+			if (Currency == CURRENCY.COINS)
+			{
+				jSONObject["coins"] = Balance;
+			}
+			if (Currency == CURRENCY.PREMIUM)
+			{
+				jSONObject["premium_currency"] = Balance;
+			}
+			if (Currency == CURRENCY.SOFT)
+			{
+				jSONObject["soft_currency"] = Balance;
+			}
+			return jSONObject;
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using AlreNor.Services.MetaGame.Shop;
+using AlreNor.Services.UI.UltimateConsole;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+namespace AlreNor.Services.MetaGame.Money.Unity
+{
+	public class WalletModifierComponent : MonoBehaviour
+	{
+		public Text CurrencyName;
+
+		public InputField InputField;
+
+		public Button AddButton;
+
+		public CURRENCY Currency;
+
+		private void Start()
+		{
+			if (Currency == CURRENCY.IAP)
+			{
+				ShellLog.Log("Wallet modifiers cannot be setup for IAP");
+				return;
+			}
+			if (CurrencyName != null)
+			{
+				CurrencyName.text = Currency.ToString();
+			}
+			if (!(AddButton == null))
+			{
+				AddButton.onClick.AddListener(delegate
+				{
+					if (!(InputField == null))
+					{
+						int num = int.Parse(InputField.text);
+						if (num != 0)
+						{
+							if (num > 0)
+							{
+								MoneyController.Earn(Currency, num);
+							}
+							else
+							{
+								MoneyController.Pay(Currency, -num);
+							}
+						}
+					}
+				});
+			}
+		}
+	}
+}

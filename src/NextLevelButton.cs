@@ -1,0 +1,21 @@
+using SausageFlip;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Skips the end wait and advances straight to the next level.
+/// </summary>
+public class NextLevelButton : MonoBehaviour
+{
+  Button button;
+
+  void Awake()
+  {
+    button = GetComponent<Button>();
+
+    button.onClick.AddListener(() =>
+    {
+      EventDispatcher.Trigger("NextLevel", true);
+    });
+  }
+}

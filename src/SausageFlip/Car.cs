@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SausageFlip
+{
+	public class Car : MonoBehaviour
+	{
+		private float cameraSmoothness;
+	}
+}
