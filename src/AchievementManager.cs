@@ -2,19 +2,11 @@ using System.Collections.Generic;
 using AlreNor.Libs.JSON;
 using RSG;
 using UnityEngine;
-using AlreNor.Services.DevTools.Coroutine;
-using AlreNor.Services.DevTools.DateTime;
-using AlreNor.Services.DevTools.Json;
-using AlreNor.Services.DevTools.Lang;
-using AlreNor.Services.MetaGame.Content.Model;
-using AlreNor.Services.MetaGame.Content;
 using AlreNor.Services.MetaGame.Achievements;
 using AlreNor.Services.MetaGame.Achievements.Model;
 using Sirenix.OdinInspector;
 using AlreNor.Services.MetaGame.Shop;
-using AlreNor.Services.MetaGame.User;
 using Shell.Tools.Extensions;
-using Shell.Tools.Json;
 
 /// <summary>
 /// Keeps the achievement catalogue once it loads; until then isReady reports false, and callers

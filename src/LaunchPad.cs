@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a fixed joint; Disconnect has no body.
+/// Holds a fixed joint until Disconnect releases it.
 /// </summary>
 public class LaunchPad : MonoBehaviour 
 {
@@ -14,5 +14,6 @@ public class LaunchPad : MonoBehaviour
 
   public void Disconnect()
   {
+    joint.enabled = false;
   }
 }

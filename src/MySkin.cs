@@ -4,9 +4,7 @@ using UnityEngine;
 using Shop;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
-using AlreNor.Services.GameTools.Database;
 using AlreNor.Services.MetaGame.Achievements;
-using SausageFlip.Persistence;
 using AlreNor.Libs.JSON;
 
 public class MySkin : Shop.Skin<MyPlayerCell, MySkin> {

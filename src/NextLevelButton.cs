@@ -1,4 +1,5 @@
 using SausageFlip;
+using AlreNor.Services.DevTools.Event;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,9 +1,5 @@
 using AlreNor.Services;
-using AlreNor.Services.Core;
-using AlreNor.Services.Core.Managers;
 using AlreNor.Services.DevTools.Event;
-using AlreNor.Services.ExternalServices.Features.DataManager;
-using AlreNor.Services.ExternalServices.FeatureServices;
 using AlreNor.Services.MetaGame.Shop;
 using Shell.Tools.Extensions;
 using UnityEngine;
@@ -11,7 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Shop;
 using UnityEngine.UI.Extensions;
-using ShellExtension;
 
 /// <summary>
 /// Shop for physics skins; builds its cells only after both the shop data and the achievements

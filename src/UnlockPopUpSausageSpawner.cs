@@ -25,7 +25,7 @@ public class UnlockPopUpSausageSpawner : MonoBehaviour
         dash.Dash(Vector2.up * dashForce, true);
 
         // Time is reset to 1 first, so the lerp always starts from normal speed.
-        Singleton<TimeController>.instance.SetTimeScale(1);
-        Singleton<TimeController>.instance.LerpTimeScale(0.0f, 2);
+        SausageFlip.Singleton<TimeController>.instance.SetTimeScale(1);
+        SausageFlip.Singleton<TimeController>.instance.LerpTimeScale(0.0f, 2);
     }
 }

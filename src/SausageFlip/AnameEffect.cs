@@ -27,7 +27,7 @@ namespace SausageFlip
 
         private void Update()
         {
-            if (GameController.state == GameController.State.Running)
+            if (GameController.state == GameController.GameState.InGame)
             {
                 Physics2D.gravity = (Vector2)Input.gyro.gravity * effectAmplitude;
             }

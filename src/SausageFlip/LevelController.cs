@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using AlreNor.Services.DevTools;
 using AlreNor.Services.DevTools.Event;
-using AlreNor.Services.DevTools.Logging;
-using AlreNor.Services.MetaGame.Analytics;
 using AlreNor.Tools.Unity;
 using NaughtyAttributes;
 using UnityEngine;
@@ -77,8 +75,7 @@ namespace SausageFlip
 		{
 
 			DestroyLevel();
-			// Uses its own levelIndex counter, which is separate from GameController's
-			// currentLevelIndex.
+			// Spawns the level after the one SpawnLevel last spawned (kept in levelIndex).
 			SpawnLevel(++levelIndex);
 
 			Singleton<TimeController>.instance.SetTimeScale(1f);
@@ -94,6 +91,7 @@ namespace SausageFlip
 
 		public void SpawnLevel(int index = 0)
 		{
+			levelIndex = index;
 			if(useDebugLevel && debugLevel != null) {
 				currentLevelDeck = debugLevel;
 			}

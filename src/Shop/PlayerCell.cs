@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AlreNor.Libs.JSON;
-using AlreNor.Services.DevTools.Coroutine;
 using AlreNor.Services.DevTools.Event;
 using AlreNor.Services.ExternalServices.Ads;
 using AlreNor.Services.GameTools.FeedbackHaptic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AlreNor.Libs.JSON;
-using AlreNor.Services.DevTools.Coroutine;
 using AlreNor.Services.MetaGame.Achievements.Model;
 using AlreNor.Services.MetaGame.Shop;
 using RSG;

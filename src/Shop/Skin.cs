@@ -8,7 +8,6 @@ using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using AlreNor.Services.DevTools;
 using AlreNor.Services.ExternalServices.Ads;
-using AlreNor.Services.MetaGame.Analytics;
 using AlreNor.Services.MetaGame.Achievements.Model;
 using AlreNor.Services.MetaGame.Achievements;
 using AlreNor.Libs.JSON;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AlreNor.Configuration;
 using AlreNor.Services.DevTools;
 using AlreNor.Services.DevTools.FastFile;
 using RSG;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LOG = Hacks.ULogger;
 using AlreNor.Tools.Unity;
 using Facebook.Unity;
 using AlreNor.Libs.JSON;

@@ -3,7 +3,6 @@ using AlreNor.Libs.JSON;
 using AlreNor.Services.DevTools;
 using AlreNor.Services.DevTools.Cache;
 using AlreNor.Services.ExternalServices.Analytics;
-using AlreNor.Services.GamingCloud.WorkspaceSettings;
 using AlreNor.Services.Security;
 using AlreNor.Services.UI.UltimateConsole;
 using AlreNor.Tools.Class;

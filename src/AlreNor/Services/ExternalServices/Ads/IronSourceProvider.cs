@@ -288,6 +288,7 @@ namespace AlreNor.Services.ExternalServices.Ads
             ShellLog.Log(ShellLog.LogSource.Ads,"IS : REWARDED Ready : "+ available);
             if (rewardedLoadingPromise != null && rewardedLoadingPromise.CurState == PromiseState.Pending)
                 rewardedLoadingPromise.Resolve(available);
+            AlreNor.Services.DevTools.Event.EventDispatcher.Trigger("RewardedVideoAvailability", available);
         }
 
         /// <summary>

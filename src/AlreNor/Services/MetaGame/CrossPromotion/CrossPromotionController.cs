@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AlreNor.Services.DevTools.Request;
 using RSG;
 using AlreNor.Tools.Extensions;

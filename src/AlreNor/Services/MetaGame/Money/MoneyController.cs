@@ -4,7 +4,6 @@ using AlreNor.Services.DevTools.Cache;
 using AlreNor.Services.DevTools.Event;
 using AlreNor.Services.MetaGame.Shop;
 using RSG;
-using Shell.AlreNorSDK.Services.MetaGame.Shop.Model;
 using System;
 using System.Collections.Generic;
 namespace AlreNor.Services.MetaGame.Money
