@@ -106,7 +106,7 @@ namespace UnityEngine
             }
         }
 
-        static object CopyValue(object v, Dictionary<object, object> map)
+        static object CopyValue(object v, Dictionary<object, object> map, bool element = false)
         {
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
@@ -122,18 +122,19 @@ namespace UnityEngine
             {
                 Array copy = Array.CreateInstance(type.GetElementType(), a.Length);
                 map[v] = copy;
-                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map), i);
+                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, true), i);
                 return copy;
             }
             bool system = type.Namespace != null && type.Namespace.StartsWith("System");
             if (system && !(v is IList) && !(v is IDictionary)) return Skip;
-            if (!system && !type.IsDefined(typeof(SerializableAttribute), false)) return Skip;
+            // Odin serializes the elements of collections whatever their class.
+            if (!system && !element && !type.IsDefined(typeof(SerializableAttribute), false)) return Skip;
             object result = type.GetConstructor(Declared, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
             map[v] = result;
             if (v is IDictionary d)
-                foreach (DictionaryEntry e in d) ((IDictionary)result)[CopyValue(e.Key, map)] = CopyValue(e.Value, map);
+                foreach (DictionaryEntry e in d) ((IDictionary)result)[CopyValue(e.Key, map, true)] = CopyValue(e.Value, map, true);
             else if (v is IList l && system)
-                foreach (object item in l) ((IList)result).Add(CopyValue(item, map));
+                foreach (object item in l) ((IList)result).Add(CopyValue(item, map, true));
             else CopyFields(v, result, map);
             return result;
         }

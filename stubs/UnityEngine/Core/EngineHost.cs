@@ -52,7 +52,8 @@ namespace UnityEngine
             inFrame = true;
             frame++;
             Time.BeginFrame(FrameTime);
-            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+            // No fixed step runs while fixedDeltaTime is 0 (time scale 0), as in Unity.
+            while (Time.fixedDeltaTime > 0f && Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
                 Time.inFixedStep = true;
