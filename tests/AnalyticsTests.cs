@@ -5,19 +5,11 @@ using AlreNor.Libs.JSON;
 using AlreNor.Services.ExternalServices.Ads;
 using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Services.MetaGame.CrossPromotion;
-using UnityEngine;
 using Xunit;
 using static AlreNor.Services.ExternalServices.Analytics.AnalyticsCenter;
 
 public class AnalyticsTests : EngineTest
 {
-	public AnalyticsTests()
-	{
-		Init(PROVIDERS.ALL);
-		EngineHost.Frame();  // Facebook is ready a frame after its Init
-		Logs.Clear();
-	}
-
 	static string Index => "inter index=" + AdsCenter.NbInterstitialShown;
 
 	[Fact]

@@ -6,6 +6,7 @@ using System.IO;
 using System.Runtime.ExceptionServices;
 using AlreNor.Services.DevTools.Request;
 using AlreNor.Services.ExternalServices.Ads;
+using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Services.ExternalServices.IAP;
 using GameServer;
 using RSG;
@@ -32,11 +33,13 @@ public abstract class EngineTest : IDisposable
 		{
 			server = new GameServerStub();
 			Application.logMessageReceived += (text, trace, type) => Logs.Add(text);
-			// Static and opened once per process: the game's product and a subscription.
+			// Once per process, as a Reset would drop their later-frame callbacks: analytics (Facebook finishes its
+			// Init on the next frame) and the store, with the game's product and a subscription.
+			AnalyticsCenter.Init(AnalyticsCenter.PROVIDERS.ALL);
 			var sub = new IAPProduct(Sub, ProductType.Subscription);
 			sub.SetSubscription(SubSku, SubSku);
 			IAPManager.Init(new List<IAPProduct> { new IAPProduct(NoAds, ProductType.NonConsumable), sub });
-			EngineHost.RunUntil(() => IAPManager.Instance.IsInitialized(), 1f);
+			EngineHost.RunUntil(() => IAPManager.Instance.IsInitialized() && Facebook.Unity.FB.IsInitialized, 1f);
 		}
 		RequestHandler.BaseUrl = server.BaseUrl;
 		Logs.Clear();
