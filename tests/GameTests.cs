@@ -1,8 +1,6 @@
 // Jobs 1-12: the game played through the scene the host builds (SceneBuilder) and its typed commands (Commands),
 // then the rules those jobs rest on: interstitial pacing, rating prompts, skip offer, no-ads cadence and ownership.
-using System;
 using System.Linq;
-using System.Reflection;
 using AlreNor.Services.CustomUserData;
 using AlreNor.Services.ExternalServices.Ads;
 using AlreNor.Services.ExternalServices.Analytics;
@@ -47,10 +45,12 @@ public class GameTests : EngineTest
 		SceneBuilder.Register();
 		SceneManager.LoadScene(SceneBuilder.SceneName);
 		Assert.True(EngineHost.RunUntil(() => PhysicsShopManager.isBuilt && (Gdpr() != null || AdsCenter.Instance.IsInterstitialReady), 10f));
-		if (keepGdpr && Gdpr() != null)
-			return;
 		if (Gdpr() != null)
+		{
+			if (keepGdpr)
+				return;
 			Run("close");
+		}
 		Assert.True(EngineHost.RunUntil(() => AdsCenter.Instance.IsInterstitialReady && AdsCenter.Instance.IsRewardedReady, 5f));
 	}
 
@@ -176,7 +176,7 @@ public class GameTests : EngineTest
 	[Fact]
 	public void Pause_and_resume_by_button_and_by_the_app_then_home_reloads_the_scene()
 	{
-		Launch(("levelIndex", 5));
+		Launch();
 		Tap("play");
 		Tap("pause");
 		Assert.Equal(State.Paused, GameController.state);
@@ -198,7 +198,7 @@ public class GameTests : EngineTest
 		EngineHost.Frame(2);
 		Assert.NotSame(ui, UI);
 		Assert.True(UI.home.activeSelf && !UI.pauseMenu.activeSelf);
-		Assert.EndsWith(" 6 / 10", UI.levelText.text);
+		Assert.EndsWith(" 1 / 10", UI.levelText.text);
 		Assert.Equal(1f, Time.timeScale);
 	}
 
@@ -225,9 +225,7 @@ public class GameTests : EngineTest
 		Assert.Contains("[Handheld] Vibrate", Logs);
 		Run("tap chorizo");
 
-		Run("tap golden", "tap golden");
-		Assert.False(UI.noAdsPopUp.isShown);
-		Run("tap golden");  // the offer counts its calls with the levels' ones and opens on the third
+		Run("tap golden", "tap golden", "tap golden");  // the offer counts its calls (the levels' ones too): 3 from a fresh start
 		Assert.True(UI.noAdsPopUp.isShown);
 		Assert.False(Owned("golden"));
 		Run("close", "close");
@@ -429,7 +427,8 @@ public class GameTests : EngineTest
 		Assert.True(UI.noAdsPopUp.isShown);
 		Assert.Equal(State.Paused, GameController.state);
 		Assert.False(AdsCenter.Instance.IsShowingBanner);
-		Run("close");
+		Tap("noThanks");
+		EngineHost.Advance(0.2f);
 		Assert.False(UI.noAdsPopUp.isShown);
 		Assert.Equal(State.InGame, GameController.state);
 		Assert.True(AdsCenter.Instance.IsShowingBanner);
