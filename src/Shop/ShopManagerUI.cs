@@ -9,7 +9,7 @@ namespace Shop {
 				if (skin.cell != null) skin.cell.UpdateUI();
 			}
 			if (nbUnlockedText != null) nbUnlockedText.text = nbUnlocked + " / " + skins.Count;
-			if (descriptionText != null && selected != null) descriptionText.text = selected.GetDescription();
+			if (descriptionText != null) descriptionText.text = selected.GetDescription();
 		}
 	}
 }

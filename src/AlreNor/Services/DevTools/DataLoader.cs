@@ -16,10 +16,10 @@ namespace AlreNor.Services.DevTools
         public static IPromise<T> GetOne<T>(string route, string jsonKey, JSONObject body, string cacheKey = null,
                                             bool isProCache = false, string procachePath = null, bool admin = false,
                                             bool isEncoded = false, bool forceReset = false, bool activateCache = true,
-                                            JSONNode fallback = null, int cacheDuration = -1, TIME_UNIT unit = TIME_UNIT.Seconds)
+                                            object unused = null, int cacheDuration = -1, TIME_UNIT unit = TIME_UNIT.Seconds)
             where T : JSONBasedClass, new()
         {
-            return Load(route, jsonKey, body, cacheKey, isProCache, procachePath, admin, forceReset, activateCache, fallback, cacheDuration, unit)
+            return Load(route, jsonKey, body, cacheKey, isProCache, procachePath, admin, forceReset, activateCache, cacheDuration, unit)
                 .Then(node =>
                 {
                     var item = new T();
@@ -30,20 +30,19 @@ namespace AlreNor.Services.DevTools
 
         public static IPromise<JSONArray> GetJSONArray(string route, string jsonKey, JSONObject body, string cacheKey = null,
                                                        bool isProCache = false, string procachePath = null, bool admin = false,
-                                                       bool isEncoded = false, bool forceReset = false, bool activateCache = true,
-                                                       JSONNode fallback = null, int cacheDuration = -1, TIME_UNIT unit = TIME_UNIT.Seconds)
+                                                       bool isEncoded = false, bool forceReset = false, bool activateCache = true)
         {
-            return Load(route, jsonKey, body, cacheKey, isProCache, procachePath, admin, forceReset, activateCache, fallback, cacheDuration, unit)
+            return Load(route, jsonKey, body, cacheKey, isProCache, procachePath, admin, forceReset, activateCache, -1, TIME_UNIT.Seconds)
                 .Then(node => node.AsArray);
         }
 
         /// <summary>
         /// A fresh cached value answers unless forceReset; admin calls skip the cache. When the
-        /// request fails, the bundled file at procachePath (isProCache) or else fallback answers.
+        /// request fails, the bundled file at procachePath answers when isProCache.
         /// </summary>
         private static IPromise<JSONNode> Load(string route, string jsonKey, JSONObject body, string cacheKey,
                                                bool isProCache, string procachePath, bool admin, bool forceReset,
-                                               bool activateCache, JSONNode fallback, int cacheDuration, TIME_UNIT unit)
+                                               bool activateCache, int cacheDuration, TIME_UNIT unit)
         {
             bool useCache = cacheKey != null && activateCache && !admin;
             if (useCache && !forceReset)
@@ -65,8 +64,6 @@ namespace AlreNor.Services.DevTools
                 TextAsset bundled = isProCache && procachePath != null ? Resources.Load<TextAsset>(Path.ChangeExtension(procachePath, null)) : null;
                 if (bundled != null)
                     result.Resolve(JSONNode.Parse(bundled.text));
-                else if (fallback != null)
-                    result.Resolve(fallback);
                 else
                     result.Reject(error);
             });

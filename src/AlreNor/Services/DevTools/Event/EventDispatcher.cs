@@ -9,9 +9,9 @@ namespace AlreNor.Services.DevTools.Event
     {
         private static readonly EventListeners listeners = new EventListeners();
 
-        public static void Listen<T>(ComponentListenerRef owner, string name, Action<T> callback, Func<T, bool> filter = null)
+        public static void Listen<T>(ComponentListenerRef owner, string name, Action<T> callback, object unused = null)
         {
-            listeners.Add(owner, name, callback, filter);
+            listeners.Add(owner, name, callback);
         }
 
         public static void Trigger<T>(string name, T value)

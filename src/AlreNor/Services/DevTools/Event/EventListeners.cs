@@ -12,10 +12,7 @@ namespace AlreNor.Services.DevTools.Event
         private readonly Dictionary<string, List<KeyValuePair<UnityEngine.Object, Action<object>>>> listeners =
             new Dictionary<string, List<KeyValuePair<UnityEngine.Object, Action<object>>>>();
 
-        /// <summary>
-        /// The callback runs only when filter is null or accepts the value.
-        /// </summary>
-        internal void Add<T>(UnityEngine.Object owner, string name, Action<T> callback, Func<T, bool> filter)
+        internal void Add<T>(UnityEngine.Object owner, string name, Action<T> callback)
         {
             List<KeyValuePair<UnityEngine.Object, Action<object>>> list;
             if (!listeners.TryGetValue(name, out list))
@@ -24,11 +21,7 @@ namespace AlreNor.Services.DevTools.Event
                 listeners.Add(name, list);
             }
 
-            list.Add(new KeyValuePair<UnityEngine.Object, Action<object>>(owner, value =>
-            {
-                if (filter == null || filter((T)value))
-                    callback((T)value);
-            }));
+            list.Add(new KeyValuePair<UnityEngine.Object, Action<object>>(owner, value => callback((T)value)));
         }
 
         internal void Notify(string name, object value)

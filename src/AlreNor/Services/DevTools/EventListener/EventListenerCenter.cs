@@ -22,9 +22,9 @@ namespace AlreNor.Services.DevTools.EventListener
             listeners.Notify(name, value);
         }
 
-        public void SubscribeUntilDestroy<T>(string name, GameObject owner, Action<T> callback, Func<T, bool> filter = null)
+        public void SubscribeUntilDestroy<T>(string name, GameObject owner, Action<T> callback, object unused = null)
         {
-            listeners.Add(owner, name, callback, filter);
+            listeners.Add(owner, name, callback);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Text;
-using System.Text.Json;
 
 using AlreNor.Libs.JSON;
 using RSG;
@@ -36,15 +35,7 @@ namespace AlreNor.Services.DevTools.Request
                 }
 
                 var response = new APIResponse();
-                try
-                {
-                    response.Init(JSONNode.Parse(request.downloadHandler.text)["data"].AsObject);
-                }
-                catch (JsonException error)
-                {
-                    result.Reject(new AlreNorError(ERROR_STATUS.UNKNOWN_ERROR, route + ": " + error.Message));
-                    return;
-                }
+                response.Init(JSONNode.Parse(request.downloadHandler.text)["data"].AsObject);
                 result.Resolve(response);
             };
             return result;

@@ -13,21 +13,6 @@ namespace AlreNor.Services.MetaGame.CrossPromotion
         private string location;
 
         /// <summary>
-        /// Takes the Image and Button this component requires when none were assigned.
-        /// </summary>
-        private void Awake()
-        {
-            if (Image == null)
-            {
-                Image = GetComponent<UnityEngine.UI.Image>();
-            }
-            if (Button == null)
-            {
-                Button = GetComponent<UnityEngine.UI.Button>();
-            }
-        }
-
-        /// <summary>
         /// The location reported with the print event.
         /// </summary>
         public void SetLocation(string location)
