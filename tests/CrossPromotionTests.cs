@@ -1,11 +1,15 @@
 // Job 18: cross promotion data from the game server: parsing and its checks, the weighted pick, click links
-// with their query string, and creatives.
+// with their query string, creatives, and the interstitial scene.
 using System.Collections.Generic;
 using System.Linq;
 using AlreNor.Libs.JSON;
 using AlreNor.Services.DevTools.Request;
 using AlreNor.Services.GamingCloud;
 using AlreNor.Services.MetaGame.CrossPromotion;
+using RSG;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using static AlreNor.Services.MetaGame.CrossPromotion.CrossPromotionController;
 
@@ -28,6 +32,31 @@ public class CrossPromotionTests : EngineTest
 		Assert.Equal(1500, promo.FormatConfig.Height);
 		Assert.Single(promo.Creatives);
 		Assert.NotNull(Await(promo.GetAppIcon()));
+	}
+
+	[Fact]
+	public void Interstitial_scene_shows_a_promoted_app_with_time_frozen_until_it_is_closed()
+	{
+		// The "CrossPromoInterstitial" scene, registered as the host registers the game's: its root and its view.
+		SceneCrossPromoInterstitial root = null;
+		SceneManager.Register("CrossPromoInterstitial", () =>
+		{
+			var go = new GameObject("CrossPromoInterstitial", typeof(RectTransform));
+			var view = go.AddComponent<CrossPromotionView>();
+			SceneBuilder.Set(view, "adsFormat", CROSSPROMOTION_FORMAT.VIDEO_INTERSTITIAL_320_570);
+			SceneBuilder.Set(view, "Image", go.AddComponent<Image>());
+			SceneBuilder.Set(view, "Button", go.AddComponent<Button>());
+			root = go.AddComponent<SceneCrossPromoInterstitial>();
+			root.InterstitialView = view;
+		});
+		Assert.True(EngineHost.RunUntil(() => CrossPromotionManager.Instance.IsCrossPromoReady(CROSSPROMOTION_FORMAT.VIDEO_INTERSTITIAL_320_570), 5f));
+
+		IPromise<bool> shown = GetInterstitial("test");
+		Assert.True(EngineHost.RunUntil(() => Logs.Exists(l => l.StartsWith("[Analytics] print CP video_interstitial_320_570 {location=test,")), 5f));
+		Assert.Equal(0f, Time.timeScale);
+		root.CloseAd();
+		Assert.True(Await(shown));
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

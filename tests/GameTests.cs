@@ -1,10 +1,13 @@
 // Jobs 1-12: the game played through the scene the host builds (SceneBuilder) and its typed commands (Commands),
 // then the rules those jobs rest on: interstitial pacing, rating prompts, skip offer, no-ads cadence and ownership.
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using AlreNor.Services.CustomUserData;
 using AlreNor.Services.ExternalServices.Ads;
 using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Services.ExternalServices.IAP;
+using AlreNor.Services.MetaGame.Money;
 using AlreNor.Services.MetaGame.Shop;
 using MobileConsole;
 using SausageFlip;
@@ -87,15 +90,31 @@ public class GameTests : EngineTest
 	[Fact]
 	public void Launch_reports_the_saved_level_and_starts_consent_ads_iap_and_analytics()
 	{
-		bool firstStart = !AdsCenter.IsInitialized;
-		Launch(true, ("levelIndex", 42));
-		if (firstStart)
+		// A new process: no ads centre, nothing listening to the ad network, no store opened (put back at the end).
+		typeof(AdsCenter).GetProperty("Instance").SetValue(null, null);
+		foreach (var field in typeof(IronSourceEvents).GetFields())
+			field.SetValue(null, null);
+		foreach (var field in typeof(IronSource).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+			field.SetValue(IronSource.Agent, null);
+		var iap = typeof(IAPManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+		var (manager, store, extensions) = (iap.GetValue(null), IAPManager.m_StoreController, IAPManager.m_StoreExtensionProvider);
+		iap.SetValue(null, null);
+		IAPManager.m_StoreController = null;
+		try
 		{
-			// The custom pop-up comes first, once per process: the interstitial loads only once it is answered.
+			Launch(true, ("levelIndex", 42));
+			// The custom pop-up comes first: the interstitial loads only once it is answered.
+			Assert.NotNull(Gdpr());
 			Assert.Equal(GDPREvents.CONSENT_TYPE.UNKNOWN, AdsCenter.Instance.GetGDPRConsent());
 			Assert.False(Logged("[IronSource] loadInterstitial"));
 			Run("accept");
 			Assert.True(EngineHost.RunUntil(() => AdsCenter.Instance.IsInterstitialReady, 2f));
+			Assert.Equal(new[] { NoAds }, IAPManager.m_StoreController.products.all.Select(p => p.definition.id));
+		}
+		finally
+		{
+			iap.SetValue(null, manager);
+			(IAPManager.m_StoreController, IAPManager.m_StoreExtensionProvider) = (store, extensions);
 		}
 		Assert.EndsWith(" 43 / 50", UI.levelText.text);
 		var colors = SausageFlip.Singleton<ColorController>.instance;
@@ -105,9 +124,9 @@ public class GameTests : EngineTest
 		Assert.Equal(State.Home, GameController.state);
 		Assert.True(AdsCenter.Instance.IsRewardedReady);
 		Assert.True(AdsCenter.Instance.IsShowingBanner);
-		Assert.True(IAPManager.Instance.IsInitialized());
 		Assert.Contains("[Analytics] open_menu {name=Home}", Logs);
 		Assert.Equal("basic", Skins.selected.product.ProductId);
+		Assert.Equal("Player_basic(Clone)", UI.homeSpawner.transform.GetChild(0).name);
 	}
 
 	[Fact]
@@ -209,11 +228,16 @@ public class GameTests : EngineTest
 		Run("shop 0");
 		Assert.Equal(State.Shop, GameController.state);
 		Assert.True(UI.shop.activeSelf);
+		Assert.Equal(7, Skins.skins.Count);  // one per catalogue product
 		Assert.All(Skins.skins, s => Assert.NotNull(s.cell));
 		Assert.Equal("Specials", Skins.titleText.text);
 
 		Run("tap hotdog");  // locked by an achievement: nothing to do from the shop
-		Assert.False(Owned("hotdog"));
+		ShopProduct hotdog = Skins.GetSkinWithId("hotdog").product;
+		Assert.Same(hotdog, Await(ShopController.GetCategory("skins")).Products["hotdog"]);  // the catalogue is fetched once
+		Fails(ShopController.ActivateProduct(hotdog));
+		Fails(ShopController.UnlockShopProduct("skins", "hotdog", 10, CURRENCY.COINS));  // no coins
+		Assert.False(hotdog.IsOwned);
 		Assert.False(Logged("[IronSource] showRewardedVideo"));
 		Run("tap chorizo");
 		Assert.Contains("[IronSource] showRewardedVideo", Logs);
@@ -347,13 +371,25 @@ public class GameTests : EngineTest
 		Launch();
 		var amount = SceneBuilder.Wallet.CurrencyAmount;
 		Assert.Equal("0", amount.text);
-		Run("earn 30");
-		int balance = int.Parse(amount.text);  // the server's balance for the whole run
-		Assert.True(balance >= 30);
-		Run("pay " + (balance + 1));
-		Assert.Equal(balance.ToString(), amount.text);
-		Run("pay " + balance);
-		Assert.Equal("0", amount.text);
+		server.BalancesPath = EngineHost.PlayerPrefsPath + ".balances";
+		File.WriteAllText(server.BalancesPath, "{\"coins\":100}");  // kept by the server from an earlier run
+		try
+		{
+			Run("earn 30");
+			Assert.Equal("130", amount.text);
+			Assert.Contains("enough COINS", Fails(MoneyController.Pay(CURRENCY.COINS, 131), 0f).Message);  // before any request
+			Run("pay 131");
+			Assert.Equal("130", amount.text);
+			Run("pay 130");
+			Assert.Equal("0", amount.text);
+			Assert.Equal("{\"coins\":0}", File.ReadAllText(server.BalancesPath));
+		}
+		finally
+		{
+			File.Delete(server.BalancesPath);
+			server.BalancesPath = null;
+		}
+		Fails(MoneyController.Pay(CURRENCY.IAP, 1), 0f);  // no wallet for store purchases
 		Assert.Equal("COINS", SceneBuilder.Wallet.CurrencyName.text);
 	}
 
@@ -388,6 +424,7 @@ public class GameTests : EngineTest
 		Launch(("levelIndex", 2));
 		Tap("play");
 		FinishLevel();
+		Assert.Contains("Rating prompt at End_Game: How big is the sausage ? / Rate Sausage Flip!", Logs);
 		Assert.Equal(store, EngineHost.LastOpenedUrl);
 		Assert.True(DataSave.Get<bool>("alreadyRatedApp"));
 

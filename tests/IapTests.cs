@@ -47,7 +47,7 @@ public class IapTests : EngineTest
 		}
 		Assert.Equal(NoAds, bought.definition.id);
 		string transaction = Logs.Find(l => l.StartsWith("[Analytics] in_app_transaction_succeeded {"));
-		Assert.StartsWith("[Analytics] in_app_transaction_succeeded {product_id=" + NoAds + ", currency=USD, quantity=1,", transaction);
+		Assert.StartsWith("[Analytics] in_app_transaction_succeeded {product_id=" + NoAds + ", currency=USD, quantity=1, unit_price=2.99,", transaction);
 		Assert.Contains("\"orderId\":\"" + bought.transactionID + "\"", transaction);
 		Assert.Contains(", signature=", transaction);
 	}

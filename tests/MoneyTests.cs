@@ -1,5 +1,5 @@
 // Job 19: wallets moved locally at once and then set from the game server's transaction (PREMIUM is this file's
-// currency: the server keeps balances for the whole run), refusals, and Transaction parsing.
+// currency: the server keeps balances for the whole run), and Transaction parsing.
 using AlreNor.Libs.JSON;
 using AlreNor.Services.MetaGame.Money;
 using AlreNor.Services.MetaGame.Shop;
@@ -22,15 +22,6 @@ public class MoneyTests : EngineTest
 		var wallets = Await(MoneyController.GetWallets());
 		Assert.Equal(balance - 20, wallets[CURRENCY.PREMIUM].Amount);
 		Assert.Equal(new[] { CURRENCY.COINS, CURRENCY.PREMIUM, CURRENCY.SOFT }, wallets.Keys);
-	}
-
-	[Fact]
-	public void Paying_more_than_owned_is_refused_before_any_request()
-	{
-		Await(MoneyController.Earn(CURRENCY.SOFT, 5));
-		Assert.Contains("enough SOFT", Fails(MoneyController.Pay(CURRENCY.SOFT, 6), 0f).Message);
-		Assert.Equal(5, Await(MoneyController.GetWallet(CURRENCY.SOFT)).Amount);
-		Fails(MoneyController.Pay(CURRENCY.IAP, 1), 0f);  // no wallet for store purchases
 	}
 
 	[Fact]

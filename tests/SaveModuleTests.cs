@@ -1,9 +1,8 @@
-// Job 14: save modules (score, shop, iap, global) cached and restored through DataCache, and the shop's
-// ownership rules built on them.
+// Job 14: save modules (score, shop, iap, global) cached and restored through DataCache (the shop's ownership rules
+// built on them are in GameTests' shop job).
 using AlreNor.Libs.JSON;
 using AlreNor.Services.CustomUserData;
 using AlreNor.Services.DevTools.Cache;
-using AlreNor.Services.MetaGame.Shop;
 using Xunit;
 
 public class SaveModuleTests : EngineTest
@@ -93,24 +92,5 @@ public class SaveModuleTests : EngineTest
 		Assert.Equal(9, DataSave.Get("missing", 9));
 		DataCache.RemoveAll();
 		Assert.False(DataSave.Get<bool>("NO_ADS"));
-	}
-
-	[Fact]
-	public void Shop_products_are_owned_through_unlock_and_only_owned_ones_activate()
-	{
-		ShopCategory skins = Await(ShopController.GetCategory("skins"));
-		Assert.Same(skins, Await(ShopController.GetCategory("skins")));
-		ShopProduct chorizo = skins.Products["chorizo"];
-		Assert.Equal(7, skins.Products.Count);
-		Assert.False(chorizo.IsOwned);
-		Fails(ShopController.ActivateProduct(chorizo));
-		Assert.Null(Await(ShopController.GetCategoryActivated("skins")));
-
-		Fails(ShopController.UnlockShopProduct("skins", "chorizo", 10, CURRENCY.COINS));  // no coins
-		Assert.False(chorizo.IsOwned);
-		Await(ShopController.UnlockShopProduct("skins", "chorizo", 1, CURRENCY.NONE));
-		Assert.True(chorizo.IsOwned);
-		Assert.Same(chorizo, Await(ShopController.ActivateProduct(chorizo)));
-		Assert.Equal("chorizo", Await(ShopController.GetCategoryActivated("skins")).ProductId);
 	}
 }

@@ -20,7 +20,7 @@ public abstract class EngineTest : IDisposable
 {
 	public const string NoAds = "com.sausageflip.game.noads", Sub = "com.sausageflip.game.vip", SubSku = "vip_monthly";
 
-	static GameServerStub server;
+	internal static GameServerStub server;
 
 	/// <summary>Every line logged (Debug, ShellLog, the stand-ins' logs) since the test began.</summary>
 	public static readonly List<string> Logs = new List<string>();

@@ -1,3 +1,4 @@
+using Shell.Tools.Extensions;
 using Shop;
 using UnityEngine;
 
@@ -9,6 +10,12 @@ namespace SausageFlip
 	public class SausageSpawner : MonoBehaviour
 	{
 		private GameObject instance;
+
+		void Start()
+		{
+			// The selected skin is known once the shop has read its category.
+			this.Wait(() => ShopManager<PhysicsPlayerCell, PhysicsSkin>.Instance.selected != null, Respawn);
+		}
 
 		public void Respawn()
 		{

@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 
@@ -15,10 +16,12 @@ namespace GameServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string dataDir;
-        private readonly Dictionary<string, int> balances = new Dictionary<string, int>();
-        private readonly Dictionary<string, JsonNode> userData = new Dictionary<string, JsonNode>();
+        private Dictionary<string, int> balances = new Dictionary<string, int>();
 
         public string BaseUrl { get; }
+
+        /// <summary>Setting: the JSON file the balances are kept in across runs; unset keeps them in memory.</summary>
+        public string BalancesPath { get; set; }
 
         public GameServerStub(int port = 0, string dataDir = null)
         {
@@ -100,18 +103,6 @@ namespace GameServer
                     return new JsonObject { ["transaction"] = Transact(body, -1) };
                 case "/signed/ads/reward/video/create":
                     return new JsonObject { ["action_token"] = body };
-                case "/custom_user_data/get":
-                    var containers = new JsonObject();
-                    foreach (var id in body["containers_id"].AsArray())
-                    {
-                        if (userData.TryGetValue((string)id, out var container))
-                            containers[(string)id] = container.DeepClone();
-                    }
-                    return new JsonObject { ["custom_user_data"] = containers };
-                case "/custom_user_data/send":
-                    foreach (var pushed in body["custom_user_data"].AsObject())
-                        userData[pushed.Key] = pushed.Value.DeepClone();
-                    return new JsonObject();
                 default:
                     throw new ServerError(404, "Unknown route " + route);
             }
@@ -122,10 +113,14 @@ namespace GameServer
         {
             string currency = (string)body["currency"];
             int amount = (int)body["amount"];
+            if (File.Exists(BalancesPath))
+                balances = JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(BalancesPath));
             balances.TryGetValue(currency, out int balance);
             if (sign < 0 && amount > balance)
                 throw new ServerError(400, "Not enough " + currency + ": " + balance + " owned, " + amount + " asked");
             balances[currency] = balance + sign * amount;
+            if (BalancesPath != null)
+                File.WriteAllText(BalancesPath, JsonSerializer.Serialize(balances));
             return new JsonObject
             {
                 [currency] = balances[currency],

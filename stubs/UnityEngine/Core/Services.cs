@@ -60,8 +60,7 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
-        /// <summary>Settable by the host (read-only in Unity).</summary>
-        public static string identifier { get; set; } = "com.sausageflip.game";
+        public static string identifier { get; } = "com.sausageflip.game";
         public static ApplicationInstallMode installMode { get; set; } = ApplicationInstallMode.Store;
         public static bool isEditor => false;
         public static bool isPlaying => true;

@@ -34,12 +34,10 @@ namespace UnityEngine.Playables
     public class PlayableGraph
     {
         internal readonly List<Playable> playables = new List<Playable>();
-        IExposedPropertyTable resolver;
-
         public static PlayableGraph Create() => new PlayableGraph();
 
-        public IExposedPropertyTable GetResolver() => resolver;
-        public void SetResolver(IExposedPropertyTable value) => resolver = value;
+        /// <summary>No PlayableDirector here: exposed references fall back to their default values.</summary>
+        public IExposedPropertyTable GetResolver() => null;
 
         /// <summary>The index-th playable that feeds no other one.</summary>
         public Playable GetRootPlayable(int index) => playables.Where(p => p.output == null).ElementAt(index);

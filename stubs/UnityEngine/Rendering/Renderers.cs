@@ -1,5 +1,5 @@
 // Stand-in for Unity's renderers, Material, Shader and Gizmos: nothing is drawn headless; renderers keep their
-// sprite/colour/size and give world bounds, materials keep the properties set on them.
+// sprite/colour/size and give world bounds; material properties set go nowhere.
 using System;
 using System.Collections.Generic;
 
@@ -45,17 +45,12 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-
         public Material(Shader shader) => this.shader = shader;
 
         public Shader shader { get; set; }
 
-        public void SetColor(string property, Color value) => colors[property] = value;
-        public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : default;
-        public void SetFloat(string property, float value) => floats[property] = value;
-        public float GetFloat(string property) => floats.TryGetValue(property, out float f) ? f : 0f;
+        public void SetColor(string property, Color value) { }
+        public void SetFloat(string property, float value) { }
     }
 
     public sealed class Shader : Object

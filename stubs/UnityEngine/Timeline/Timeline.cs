@@ -44,16 +44,12 @@ namespace UnityEngine.Timeline
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class TrackColorAttribute : Attribute
     {
-        public TrackColorAttribute(float r, float g, float b) => color = new Color(r, g, b);
-
-        public Color color { get; }
+        public TrackColorAttribute(float r, float g, float b) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class TrackClipTypeAttribute : Attribute
     {
-        public TrackClipTypeAttribute(Type clipClass) => inspectedType = clipClass;
-
-        public Type inspectedType { get; }
+        public TrackClipTypeAttribute(Type clipClass) { }
     }
 }

@@ -12,10 +12,5 @@ namespace AlreNor.Tools.Unity
     {
         [SerializeField]
         private string sceneName;
-
-        public static implicit operator string(SceneField sceneField)
-        {
-            return sceneField.sceneName;
-        }
     }
 }

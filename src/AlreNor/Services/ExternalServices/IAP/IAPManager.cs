@@ -198,7 +198,7 @@ namespace AlreNor.Services.ExternalServices.IAP
 
             var ProductId = purchaseEventArgs.purchasedProduct.definition.id;
             var UnitPrice = 0.0;
-            double.TryParse(localizedPriceString, out UnitPrice);
+            UnitPrice = (double)purchaseEventArgs.purchasedProduct.metadata.localizedPrice;
 
             var json_dict = (Dictionary<string, object>)MiniJson.JsonDecode(payload);
             if (json_dict == null)

@@ -1,12 +1,12 @@
+using AlreNor.Tools.Unity;
 using RSG;
-using UnityEngine;
 
 namespace AlreNor.Services.MetaGame.CrossPromotion
 {
     /// <summary>
     /// Root of the "CrossPromoInterstitial" scene. AdClosed resolves when the player closes the ad.
     /// </summary>
-    public class SceneCrossPromoInterstitial : MonoBehaviour
+    public class SceneCrossPromoInterstitial : ASceneController
     {
         public CrossPromotionView InterstitialView;
 

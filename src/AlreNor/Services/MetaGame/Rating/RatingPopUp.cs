@@ -1,5 +1,4 @@
 using AlreNor.Services.CustomUserData;
-using AlreNor.Services.UI.UltimateConsole;
 using UnityEngine;
 
 namespace AlreNor.Services.MetaGame.Rating
@@ -14,7 +13,7 @@ namespace AlreNor.Services.MetaGame.Rating
         /// </summary>
         public static void ShowRatePopUp(string title, string message, string location)
         {
-            ShellLog.Log("Rating prompt at " + location + ": " + title + " / " + message);
+            Debug.Log("Rating prompt at " + location + ": " + title + " / " + message);
             Application.OpenURL("https://play.google.com/store/apps/details?id=" + Application.identifier);
             DataSave.Set("alreadyRatedApp", true);
         }
