@@ -74,9 +74,12 @@ public class NewSkinPopUp : MonoBehaviour
 
   public void Hide(bool clickedEquip)
   {
+    // A second tap during the hide animation finds prm cleared and does nothing.
+    if (prm == null) return;
+
     GameController.state = this.previousState;
 
-    // Resolves before clearing; Hide needs a pending prm, or it throws.
+    // Resolves before clearing.
     prm.Resolve(clickedEquip);
     StartCoroutine(HideRoutine());
     prm = null;

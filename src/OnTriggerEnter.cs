@@ -10,9 +10,9 @@ public class OnTriggerEnter : MonoBehaviour
 	public UnityEvent callback;
 
 	/// <summary>
-	/// Despite the class name, this listens to collisions, not triggers.
+	/// Fires when another object enters this object's trigger collider.
 	/// </summary>
-	private void OnCollisionEnter2D(Collision2D coll)
+	private void OnTriggerEnter2D(Collider2D coll)
 	{
 		if(this.useTag && !coll.gameObject.CompareTag(this.tagMask))
 			return;

@@ -31,7 +31,8 @@ public class ParticleEmitter : MonoBehaviour
 
   public void Stop()
   {
-    // Clear removes the live particles.
+    // Stop ends the emission and Clear removes the live particles.
+    ps.Stop();
     ps.Clear();
   }
 

@@ -11,10 +11,9 @@ public class WaterPipe : MonoBehaviour
     }
 
     /// <summary>
-    /// Pushes constantly along the local up; force is applied per frame, so it scales with frame
-    /// rate.
+    /// Pushes constantly along the local up, once per physics step.
     /// </summary>
-    void Update()
+    void FixedUpdate()
     {
         rigidbody.AddForce(transform.localRotation * Vector3.up * force);
     }

@@ -156,5 +156,16 @@ public class AdsTests : EngineTest
 		Assert.Single(Logs, "[IronSource] destroyBanner");
 		EngineHost.Advance(0.6f);
 		Assert.Equal(2, Logs.FindAll(l => l == "[IronSource] destroyBanner").Count);
+		Assert.False(background.gameObject.activeSelf);  // the late banner takes its background away too
+
+		IronSource.LoadsFail = true;
+		Await(ads.DisplayBanner());
+		ads.HideBanner();
+		Logs.Clear();
+		EngineHost.Advance(0.6f);
+		IronSource.LoadsFail = false;
+		EngineHost.Advance(3f);
+		Assert.DoesNotContain(Logs, l => l.StartsWith("[IronSource] loadBanner"));  // a failed load is not retried once hidden
+		Assert.False(background.gameObject.activeSelf);
 	}
 }

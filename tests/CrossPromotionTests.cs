@@ -39,8 +39,14 @@ public class CrossPromotionTests : EngineTest
 	{
 		// The "CrossPromoInterstitial" scene, registered as the host registers the game's: its root and its view.
 		SceneCrossPromoInterstitial root = null;
+		bool withRoot = true;
 		SceneManager.Register("CrossPromoInterstitial", () =>
 		{
+			if (!withRoot)
+			{
+				new GameObject("OtherScene").AddComponent<OtherSceneRoot>();
+				return;
+			}
 			var go = new GameObject("CrossPromoInterstitial", typeof(RectTransform));
 			var view = go.AddComponent<CrossPromotionView>();
 			SceneBuilder.Set(view, "adsFormat", CROSSPROMOTION_FORMAT.VIDEO_INTERSTITIAL_320_570);
@@ -57,7 +63,14 @@ public class CrossPromotionTests : EngineTest
 		root.CloseAd();
 		Assert.True(Await(shown));
 		Assert.Equal(1f, Time.timeScale);
+
+		EngineHost.Frame();  // the closed interstitial is gone
+		withRoot = false;  // a scene whose root is not the interstitial's: time runs again
+		Assert.False(Await(GetInterstitial("test")));
+		Assert.Equal(1f, Time.timeScale);
 	}
+
+	class OtherSceneRoot : AlreNor.Tools.Unity.ASceneController { }
 
 	[Fact]
 	public void Promotions_are_parsed_per_format_cached_and_checked()

@@ -8,6 +8,7 @@ using AlreNor.Services.ExternalServices.Ads;
 using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Services.ExternalServices.IAP;
 using AlreNor.Services.MetaGame.Money;
+using AlreNor.Services.MetaGame.Money.Unity;
 using AlreNor.Services.MetaGame.Shop;
 using MobileConsole;
 using SausageFlip;
@@ -391,6 +392,9 @@ public class GameTests : EngineTest
 		}
 		Fails(MoneyController.Pay(CURRENCY.IAP, 1), 0f);  // no wallet for store purchases
 		Assert.Equal("COINS", SceneBuilder.Wallet.CurrencyName.text);
+		var bare = new GameObject("Bare").AddComponent<AmountCurrencyComponent>();
+		bare.CurrencyLogo = bare.gameObject.AddComponent<UnityEngine.UI.Image>();
+		bare.Init();  // no name text, and no setting for its currency
 	}
 
 	// Rules the jobs rest on.
@@ -449,6 +453,9 @@ public class GameTests : EngineTest
 		Tap("play");
 		Run("die");
 		Assert.False(UI.skipButton.activeSelf);
+		Object.FindObjectOfType<GameController>().SkipLevel();  // skip as the ad goes: no reward, play goes on
+		EngineHost.Frame();
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

@@ -94,8 +94,11 @@ public class GameplayElementTests : EngineTest
 		Collide(Element("KeyB"), player.head);
 		Assert.Equal(typed + "B", screen.text);
 
-		Collide(Element("Gong"), player.head);
-		Assert.Equal(1, Element("Confetti").GetComponent<ParticleSystem>().particleCount);
+		Element("Gong").SendMessage("OnTriggerEnter2D", player.head.GetComponent<Collider2D>());
+		var confetti = Element("Confetti").GetComponent<ParticleSystem>();
+		Assert.Equal(1, confetti.particleCount);
+		Element("Confetti").GetComponent<ParticleEmitter>().Stop();
+		Assert.False(confetti.isPlaying);
 	}
 
 	[Fact]

@@ -27,8 +27,9 @@ public class MoneyTests : EngineTest
 	[Fact]
 	public void Transaction_reads_the_balance_of_its_currency_and_the_move()
 	{
-		var premium = new Transaction((JSONObject)JSONNode.Parse("{\"premium_currency\":7,\"coins_transaction\":{\"amout\":3,\"source\":1,\"date\":9}}"));
-		Assert.Equal((CURRENCY.PREMIUM, 7, 3, TransactionSource.SHOP, 9L), (premium.Currency, premium.Balance, premium.Amount, premium.TransactionSource, premium.Date.Ticks));
+		var premium = new Transaction((JSONObject)JSONNode.Parse("{\"premium_currency\":7,\"coins_transaction\":{\"amount\":3,\"source\":1,\"date\":9}}"));
+		Assert.Equal((CURRENCY.PREMIUM, 7, 3, TransactionSource.SHOP, new System.DateTime(1970, 1, 1, 0, 0, 9)), (premium.Currency, premium.Balance, premium.Amount, premium.TransactionSource, premium.Date));
+		Assert.Equal(3, new Transaction(premium.ToJSON()).Amount);  // read back as written
 		var coins = new Transaction((JSONObject)JSONNode.Parse("{\"coins\":0,\"soft_currency\":4}"));
 		Assert.Equal((CURRENCY.COINS, 0, 0), (coins.Currency, coins.Balance, coins.Amount));  // a zero balance still names it
 		var soft = new Transaction((JSONObject)JSONNode.Parse("{\"soft_currency\":4}"));

@@ -185,7 +185,7 @@ namespace SausageFlip
 							}).Catch((errror) =>
 							{
 								Debug.Log("CATCH DISPLAY");
-								Debug.LogError(error);
+								Debug.LogError(errror);
 
 								Sequence.Run(() =>
 								{
@@ -288,8 +288,9 @@ namespace SausageFlip
 
 		public void ResumeGame()
 		{
-			// Only leaves Paused that PauseGame set; other states are left untouched.
-			if (state != GameState.Paused) return;
+			// Only leaves Paused that PauseGame set, with its pause menu shown; other states, and
+			// a pop-up's Paused, are left untouched.
+			if (state != GameState.Paused || !Singleton<UIController>.instance.pauseMenu.activeSelf) return;
 			
 			state = previousState;
 
@@ -315,6 +316,7 @@ namespace SausageFlip
 					// Without a token the level is not skipped.
 					if (actionToken == null) {
 						Debug.LogError("No action token for rewarded skip");
+						Singleton<TimeController>.instance.SetTimeScale(1f);
 
 						return;
 					}

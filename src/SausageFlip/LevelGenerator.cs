@@ -22,9 +22,9 @@ namespace SausageFlip
 
 					patternDeck.Add(start);
 					
-					// Random.Range runs again on each loop check, so the count of middle patterns
-					// varies and is not fixed between 3 and 5.
-					for(int i = 0; i < Random.Range(3, 6); i++)
+					// Between 3 and 5 middle patterns, drawn once.
+					int count = Random.Range(3, 6);
+					for(int i = 0; i < count; i++)
 					{
 							patternDeck.patterns.Add(this.PickPattern(levelIndex));
 					}

@@ -51,7 +51,7 @@ namespace Shop {
 
 		/// <summary>
 		/// Zero also stands for "not counted", so a shop with no owned skins recounts on every
-		/// read, and the count never refreshes after a later unlock.
+		/// read; UpdateShopUI clears it so each refresh counts later unlocks.
 		/// </summary>
 		int _nbUnlocked;
 		public int nbUnlocked {

@@ -8,6 +8,7 @@ namespace Shop {
 			foreach (var skin in skins) {
 				if (skin.cell != null) skin.cell.UpdateUI();
 			}
+			_nbUnlocked = 0;
 			if (nbUnlockedText != null) nbUnlockedText.text = nbUnlocked + " / " + skins.Count;
 			if (descriptionText != null) descriptionText.text = selected.GetDescription();
 		}

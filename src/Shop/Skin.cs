@@ -79,6 +79,11 @@ namespace Shop {
 		/// </summary>
 		public IPromise<bool> Select() {
 			var prm = new Promise<bool>();
+			// Init found no matching scriptable, and the wait below would never end.
+			if (scriptable == null) {
+				prm.Reject(new Exception("Scriptable not ready for " + product.ProductId));
+				return prm;
+			}
 			WaitForInit(() => {
 				if (scriptable == null) {
 					prm.Reject(new Exception("Scriptable not ready for " + product.ProductId));

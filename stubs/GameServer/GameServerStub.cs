@@ -124,7 +124,7 @@ namespace GameServer
             return new JsonObject
             {
                 [currency] = balances[currency],
-                ["coins_transaction"] = new JsonObject { ["amout"] = amount, ["source"] = body["source"]?.DeepClone(), ["date"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }
+                ["coins_transaction"] = new JsonObject { ["amount"] = amount, ["source"] = body["source"]?.DeepClone(), ["date"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }
             };
         }
 

@@ -68,6 +68,8 @@ namespace UnityEngine
             particleCount++;
         }
 
+        public void Stop() => isPlaying = false;
+
         /// <summary>Removes the live particles; a playing system keeps playing.</summary>
         public void Clear() => particleCount = 0;
     }

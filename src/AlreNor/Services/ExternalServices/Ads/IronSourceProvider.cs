@@ -13,6 +13,7 @@ namespace AlreNor.Services.ExternalServices.Ads
         bool initialized = false;
         Promise<bool> bannerLoadingPrm;
         bool showingBanner = false;
+        bool bannerHidden = false;
         string GDPRConsentKey = "GDPRConsent";
 
         Promise<bool> interstitialPromise;
@@ -35,7 +36,11 @@ namespace AlreNor.Services.ExternalServices.Ads
         public void Init(string appleId, string androidId)
         {
             string id = null;
+#if UNITY_IOS
+            id = appleId;
+#else
             id = androidId;
+#endif
             if (id == null)
             {
                 throw new Exception("Missing ID for your platform");
@@ -86,6 +91,7 @@ namespace AlreNor.Services.ExternalServices.Ads
        
         public void DisplayBanner()
         {
+            bannerHidden = false;
             IronSource.Agent.loadBanner(IronSourceBannerSize.BANNER, IronSourceBannerPosition.BOTTOM);
             bannerLoadingPrm = new Promise<bool>();
         }
@@ -103,15 +109,18 @@ namespace AlreNor.Services.ExternalServices.Ads
             // The background is switched off at once, even when the banner itself is only removed
             // later.
             BannerBackGroundController.Instance.SetActivity(false);
+            bannerHidden = true;
             // While a banner load is still pending, hiding is deferred until that load settles,
             // whether it succeeds or fails. This way a banner that arrives after the hide request
-            // is still hidden and destroyed.
+            // is still hidden and destroyed, with its background, and a failed load is not retried.
             if (bannerLoadingPrm != null && bannerLoadingPrm.CurState == PromiseState.Pending)
             {
                 bannerLoadingPrm.Then(res =>
                   {
                       IronSource.Agent.hideBanner();
                       IronSource.Agent.destroyBanner();
+                      showingBanner = false;
+                      BannerBackGroundController.Instance.SetActivity(false);
                   }).Catch((err) =>
                       {
                           IronSource.Agent.hideBanner();
@@ -137,9 +146,17 @@ namespace AlreNor.Services.ExternalServices.Ads
         {
             ShellLog.Log(ShellLog.LogSource.Ads, "IS : Banner loaded failed " + error.ToString());
             bannerLoadingPrm.Reject(new Exception("Failed loading banner"));
-            // Retries right away. DisplayBanner replaces bannerLoadingPrm with a new pending
-            // promise, so a later HideBanner waits on the new attempt.
-            DisplayBanner();
+            // Retries after a second, unless HideBanner or DisplayBanner was called meanwhile.
+            // DisplayBanner replaces bannerLoadingPrm with a new pending promise, so a later
+            // HideBanner waits on the new attempt.
+            Sequence.Create()
+            .AddRealTimeDelay(1f)
+            .AddAction(() =>
+            {
+                if (!bannerHidden && bannerLoadingPrm.CurState == PromiseState.Rejected)
+                    DisplayBanner();
+            })
+            .Run();
         }
 
         void BannerAdClickedEvent()

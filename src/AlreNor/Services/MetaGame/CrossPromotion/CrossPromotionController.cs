@@ -186,8 +186,9 @@ namespace AlreNor.Services.MetaGame.CrossPromotion
                 return Promise<bool>.Resolved(true);
             }).Catch((Exception err) =>
             {
-                // Every failure, including a not-ready rejection or a missing root component,
-                // resolves to false instead of rejecting.
+                // Every failure after the not-ready check, such as a missing root component,
+                // resolves to false instead of rejecting, with time running again.
+                UnityEngine.Time.timeScale = 1f;
                 return Promise<bool>.Resolved(false);
             });
         }

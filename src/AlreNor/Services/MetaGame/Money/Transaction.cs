@@ -70,9 +70,9 @@ namespace AlreNor.Services.MetaGame.Money
 				Currency = CURRENCY.SOFT;
 			}
 			JSONObject asObject = json["coins_transaction"].AsObject;
-			Amount = asObject["amout"].AsInt;
+			Amount = asObject["amount"].AsInt;
 			TransactionSource = (TransactionSource)asObject["source"].AsInt;
-			Date = new DateTime((long)asObject["date"].AsInt);
+			Date = new DateTime(1970, 1, 1).AddSeconds(asObject["date"].AsInt);
 		}
 
 		public override JSONObject ToJSON()
@@ -80,7 +80,7 @@ namespace AlreNor.Services.MetaGame.Money
 			JSONObject jSONObject = new JSONObject
 			{
 				{
-					"coin_transactions",
+					"coins_transaction",
 					new JSONObject
 					{
 						{

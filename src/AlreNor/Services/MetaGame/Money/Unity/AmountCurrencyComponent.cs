@@ -33,23 +33,26 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 
 		public void Init()
 		{
-			if (ShowName)
+			if (ShowName && CurrencyName != null)
 			{
 				CurrencyName.gameObject.SetActive(true);
 			}
-			else
+			else if (CurrencyName != null)
 			{
 				CurrencyName.gameObject.SetActive(false);
 			}
 			CurrencySetting currencySetting = GetCurrencySetting(Currency);
-			CurrencyLogo.sprite = currencySetting.Logo;
+			if (CurrencyLogo != null && currencySetting != null)
+			{
+				CurrencyLogo.sprite = currencySetting.Logo;
+			}
 			if (CurrencyAmount != null)
 			{
 				if (AmountUseCustomColor)
 				{
 					CurrencyAmount.color = CustomColor;
 				}
-				else
+				else if (currencySetting != null)
 				{
 					CurrencyAmount.color = currencySetting.BaseColor;
 				}
@@ -60,7 +63,7 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 				{
 					CurrencyName.color = CustomColor;
 				}
-				else
+				else if (currencySetting != null)
 				{
 					CurrencyName.color = currencySetting.BaseColor;
 				}
@@ -71,7 +74,7 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 				{
 					CurrencyLogo.color = CustomColor;
 				}
-				else
+				else if (currencySetting != null)
 				{
 					CurrencyLogo.color = currencySetting.BaseColor;
 				}

@@ -1,5 +1,6 @@
 using AlreNor.Services.MetaGame.Shop;
 using AlreNor.Services.UI.UltimateConsole;
+using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -32,7 +33,7 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 				{
 					if (!(InputField == null))
 					{
-						int num = int.Parse(InputField.text);
+						int.TryParse(InputField.text, out int num);
 						if (num != 0)
 						{
 							if (num > 0)
@@ -41,7 +42,10 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 							}
 							else
 							{
-								MoneyController.Pay(Currency, -num);
+								MoneyController.Pay(Currency, -num).Catch(delegate(Exception e)
+								{
+									ShellLog.LogError(e);
+								});
 							}
 						}
 					}
