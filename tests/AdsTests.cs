@@ -1,4 +1,4 @@
-// Job 15: the ads centre's pacing and its interstitial, rewarded and banner flows on the ad network stand-in.
+// The ads centre's pacing and its interstitial, rewarded and banner flows on the ad network stand-in.
 // AdsCenter is static for the process: each test takes it loaded from Ads() and puts back what it changes.
 using System;
 using AlreNor.Services.ExternalServices.Ads;

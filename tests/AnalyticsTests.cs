@@ -1,4 +1,4 @@
-// Job 16: analytics events, read from what the provider stand-ins log: AdsEvents keys and parameters, which
+// Analytics events, read from what the provider stand-ins log: AdsEvents keys and parameters, which
 // providers get an event, and how each maps it (Unity and Facebook split "a:b" keys, GameAnalytics progressions).
 using System.Collections.Generic;
 using AlreNor.Libs.JSON;

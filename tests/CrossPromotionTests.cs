@@ -1,4 +1,4 @@
-// Job 18: cross promotion data from the game server: parsing and its checks, the weighted pick, click links
+// Cross promotion data from the game server: parsing and its checks, the weighted pick, click links
 // with their query string, creatives, and the interstitial scene.
 using System.Collections.Generic;
 using System.Linq;

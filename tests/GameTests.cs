@@ -1,5 +1,5 @@
-// Jobs 1-12: the game played through the scene the host builds (SceneBuilder) and its typed commands (Commands),
-// then the rules those jobs rest on: interstitial pacing, rating prompts, skip offer, no-ads cadence and ownership.
+// The game played through the scene the host builds (SceneBuilder) and its typed commands (Commands),
+// then the rules it rests on: interstitial pacing, rating prompts, skip offer, no-ads cadence and ownership.
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -397,7 +397,7 @@ public class GameTests : EngineTest
 		bare.Init();  // no name text, and no setting for its currency
 	}
 
-	// Rules the jobs rest on.
+	// Rules the game rests on.
 
 	[Fact]
 	public void Interstitial_comes_on_the_third_game_deaths_included_and_takes_the_level_offers_place()

@@ -1,4 +1,4 @@
-// Job 13: the gameplay elements of the scene the host builds, played in LevelController's own debug deck holding
+// The gameplay elements of the scene the host builds, played in LevelController's own debug deck holding
 // every pattern, touched by the player as the host's physics reports it (OnCollisionEnter2D / OnTriggerEnter2D).
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Job 17: in-app purchases on the store stand-in (opened once by EngineTest): prices, refused and paid purchases,
+// In-app purchases on the store stand-in (opened once by EngineTest): prices, refused and paid purchases,
 // the transaction event built from the receipt, restore, and subscriptions read from their receipt.
 using AlreNor.Services.DevTools.Cache;
 using AlreNor.Services.DevTools.EventListener;

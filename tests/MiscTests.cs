@@ -1,4 +1,4 @@
-// Job 20, the SDK's smaller pieces: ranking responses, action tokens, the Facebook graph call, ShellLog's tag
+// The SDK's smaller pieces: ranking responses, action tokens, the Facebook graph call, ShellLog's tag
 // filter, the MadBoxer check, build teams and their fastlane files, hub pages and the ProCamera2D timeline track.
 using System;
 using System.Collections.Generic;

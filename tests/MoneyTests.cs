@@ -1,4 +1,4 @@
-// Job 19: wallets moved locally at once and then set from the game server's transaction (PREMIUM is this file's
+// Wallets moved locally at once and then set from the game server's transaction (PREMIUM is this file's
 // currency: the server keeps balances for the whole run), and Transaction parsing.
 using AlreNor.Libs.JSON;
 using AlreNor.Services.MetaGame.Money;

@@ -1,5 +1,5 @@
-// Job 14: save modules (score, shop, iap, global) cached and restored through DataCache (the shop's ownership rules
-// built on them are in GameTests' shop job).
+// Save modules (score, shop, iap, global) cached and restored through DataCache (the shop's ownership rules
+// built on them are in GameTests' shop test).
 using AlreNor.Libs.JSON;
 using AlreNor.Services.CustomUserData;
 using AlreNor.Services.DevTools.Cache;

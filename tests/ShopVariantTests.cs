@@ -1,4 +1,4 @@
-// Job 20, shop side: AchievementManager's claims (crossing a threshold or from scratch) and the MyShopManager /
+// AchievementManager's claims (crossing a threshold or from scratch) and the MyShopManager /
 // MySkin / MyPlayerCell shop variant, built as a scene would hold it.
 using System.Collections.Generic;
 using System.Linq;
