@@ -41,11 +41,10 @@ public class ShopBlisterContainer : MonoBehaviour
 
         for (var i = 0; i < blisters.Length; i++)
         {
-            // Despite the names, y is the column and x the row; with rowCapacity 3, index 4 lands
-            // at column 1, row 1.
-            var y = i % rowCapacity;
+            // With rowCapacity 3, index 4 lands at column 1, row 1.
+            var column = i % rowCapacity;
             // Integer division already floors here, so this is a plain row index.
-            var x = Mathf.FloorToInt(i / rowCapacity);
+            var row = Mathf.FloorToInt(i / rowCapacity);
 
             var blister = blisters[i];
             var sr = blister.packagingBack.GetComponent<Renderer>();
@@ -54,7 +53,7 @@ public class ShopBlisterContainer : MonoBehaviour
             // grid.
             cellSize = sr.bounds.size;
 
-            var position = new Vector2(sr.bounds.size.x / 2f + y * sr.bounds.size.x + spacing.x * y, x * sr.bounds.size.y + spacing.y * x);
+            var position = new Vector2(sr.bounds.size.x / 2f + column * sr.bounds.size.x + spacing.x * column, row * sr.bounds.size.y + spacing.y * row);
 
             // Rows grow downward, so the vertical offset is negated.
             blister.transform.localPosition = new Vector3(position.x, -position.y);
@@ -63,10 +62,10 @@ public class ShopBlisterContainer : MonoBehaviour
             max = Vector3.Max(sr.bounds.max, max);
 
             // The spring anchors one pack height below the pack's new world position.
-            var a = blister.transform.position + Vector3.down * sr.bounds.size.y;
+            var anchor = blister.transform.position + Vector3.down * sr.bounds.size.y;
 
             var joint = blister.GetComponent<SpringJoint2D>();
-            joint.connectedAnchor = a;
+            joint.connectedAnchor = anchor;
         }
 
         // Margin pads each side, so the total size grows by twice the margin.
@@ -103,10 +102,10 @@ public class ShopBlisterContainer : MonoBehaviour
         // Converts world units to canvas units so the buttons line up over the rendered packs;
         // padding is the margin, floored.
         var scale = canvasSize.x / bounds.size.x;
-        var j = Mathf.FloorToInt(margin * scale);
+        var padding = Mathf.FloorToInt(margin * scale);
 
         destinationLayout.spacing = spacing * scale;
-        destinationLayout.padding = new RectOffset(j, j, j, j);
+        destinationLayout.padding = new RectOffset(padding, padding, padding, padding);
 
         destinationLayout.cellSize = cellSize * scale;
 

@@ -182,10 +182,10 @@ namespace SausageFlip
 										AdsCenter.Instance.DisplayBanner();
 									}
 								}, 0.1f);
-							}).Catch((errror) =>
+							}).Catch((noAdsError) =>
 							{
 								Debug.Log("CATCH DISPLAY");
-								Debug.LogError(errror);
+								Debug.LogError(noAdsError);
 
 								Sequence.Run(() =>
 								{
@@ -208,7 +208,7 @@ namespace SausageFlip
 
 			EventDispatcher.Listen<bool>(listenerRef, "NextLevel", (res) =>
 			{
-				// Reset aollt info
+				// Reset the shown info
 				ResetShownInfo();
 				
 				// Check for the interstitial
@@ -224,7 +224,7 @@ namespace SausageFlip
 
 			EventDispatcher.Listen<string>(listenerRef, "Loose", (res) =>
 			{
-				// Reset aollt info
+				// Reset the shown info
 				ResetShownInfo();
 
 				Singleton<LevelController>.instance.RespawnLevel();

@@ -94,9 +94,9 @@ namespace AlreNor.Services.CustomUserData
             if ( unlockedElements != null && unlockedElements.Count > 0 )
             {
                 var array = new JSONArray();
-                foreach (var VARIABLE in unlockedElements)
+                foreach (var id in unlockedElements)
                 {
-                    array.Add(VARIABLE);
+                    array.Add(id);
                 }
                 
                 json.Add("unlocked_elements", array);

@@ -219,12 +219,12 @@ namespace AlreNor.Services.CustomUserData
             if (!modules.ContainsValue(module))
                 return;
 
-            foreach (KeyValuePair<string, DataSaveModule> kms in modules)
+            foreach (KeyValuePair<string, DataSaveModule> entry in modules)
             {
-                if (!kms.Value.Equals(module))
+                if (!entry.Value.Equals(module))
                     continue;
                     
-                kms.Value.Cache(GetCacheKey(kms.Key));
+                entry.Value.Cache(GetCacheKey(entry.Key));
                 break;
             }
         }

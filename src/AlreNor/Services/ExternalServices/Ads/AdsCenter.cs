@@ -265,7 +265,7 @@ namespace AlreNor.Services.ExternalServices.Ads
             {
                 // Retries from the back-off come back with exponentialBackOff true, which skips
                 // the Reset below. Only a caller-started load restarts the back-off.
-                _interLoadBackOff = new ExponentialBackOff(_ => LoadInterstitial(true, _), 1f, 1.5f, 5);
+                _interLoadBackOff = new ExponentialBackOff(attempt => LoadInterstitial(true, attempt), 1f, 1.5f, 5);
             }
             else if (!exponentialBackOff)
             {
@@ -413,7 +413,7 @@ namespace AlreNor.Services.ExternalServices.Ads
             }
             if (_rewardedLoadBackOff == null)
             {
-                _rewardedLoadBackOff = new ExponentialBackOff(_ => LoadRewarded(true, _), 1f, 1.5f, 5);
+                _rewardedLoadBackOff = new ExponentialBackOff(attempt => LoadRewarded(true, attempt), 1f, 1.5f, 5);
             }
             else if (!exponentialBackOff)
             {
@@ -455,8 +455,8 @@ namespace AlreNor.Services.ExternalServices.Ads
                                                   {
                                                       // A null or empty token from the provider resolves
                                                       // null, and no server token is created.
-                                                      bool reward = string.IsNullOrEmpty(token);
-                                                      if (reward)
+                                                      bool noReward = string.IsNullOrEmpty(token);
+                                                      if (noReward)
                                                       {
                                                           if (result.CurState == PromiseState.Pending)
                                                           {

@@ -508,8 +508,8 @@ namespace AlreNor.Services.MetaGame.CrossPromotion
 		        return false;
 	        }
 
-            var mediasKey = json["cross_promotion_medias"].AsObject;
-            var jsonMedias = mediasKey[this.AdsFormat];
+            var mediasByFormat = json["cross_promotion_medias"].AsObject;
+            var jsonMedias = mediasByFormat[this.AdsFormat];
             
             // When this format has no media entry, Creatives and FormatConfig stay null. ToJSON,
             // ResizeElement and GetRandomCreativeId then fail on such a model.

@@ -69,15 +69,15 @@ namespace AlreNor.Services.MetaGame.Money
 				Balance = json["soft_currency"].AsInt;
 				Currency = CURRENCY.SOFT;
 			}
-			JSONObject asObject = json["coins_transaction"].AsObject;
-			Amount = asObject["amount"].AsInt;
-			TransactionSource = (TransactionSource)asObject["source"].AsInt;
-			Date = new DateTime(1970, 1, 1).AddSeconds(asObject["date"].AsInt);
+			JSONObject transactionJson = json["coins_transaction"].AsObject;
+			Amount = transactionJson["amount"].AsInt;
+			TransactionSource = (TransactionSource)transactionJson["source"].AsInt;
+			Date = new DateTime(1970, 1, 1).AddSeconds(transactionJson["date"].AsInt);
 		}
 
 		public override JSONObject ToJSON()
 		{
-			JSONObject jSONObject = new JSONObject
+			JSONObject json = new JSONObject
 			{
 				{
 					"coins_transaction",
@@ -100,17 +100,17 @@ namespace AlreNor.Services.MetaGame.Money
 			};
 			if (Currency == CURRENCY.COINS)
 			{
-				jSONObject["coins"] = Balance;
+				json["coins"] = Balance;
 			}
 			if (Currency == CURRENCY.PREMIUM)
 			{
-				jSONObject["premium_currency"] = Balance;
+				json["premium_currency"] = Balance;
 			}
 			if (Currency == CURRENCY.SOFT)
 			{
-				jSONObject["soft_currency"] = Balance;
+				json["soft_currency"] = Balance;
 			}
-			return jSONObject;
+			return json;
 		}
 	}
 }

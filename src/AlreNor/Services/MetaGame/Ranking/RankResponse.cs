@@ -31,10 +31,10 @@ namespace AlreNor.Services.MetaGame.Ranking
 
 		public override JSONObject ToJSON()
 		{
-			JSONObject jSONObject = base.ToJSON();
-			jSONObject.Add("ranks", JSONExtensions.ConvertIntoJSONArray<UserRank>(Ranks));
-			jSONObject.Add("my_rank", JSONExtensions.ToJSONSecure<UserRank>(MyRank));
-			return jSONObject;
+			JSONObject json = base.ToJSON();
+			json.Add("ranks", JSONExtensions.ConvertIntoJSONArray<UserRank>(Ranks));
+			json.Add("my_rank", JSONExtensions.ToJSONSecure<UserRank>(MyRank));
+			return json;
 		}
 
 		public override string GetPageIndex(string pageIndexKey = "")

@@ -33,16 +33,16 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 				{
 					if (!(InputField == null))
 					{
-						int.TryParse(InputField.text, out int num);
-						if (num != 0)
+						int.TryParse(InputField.text, out int amount);
+						if (amount != 0)
 						{
-							if (num > 0)
+							if (amount > 0)
 							{
-								MoneyController.Earn(Currency, num);
+								MoneyController.Earn(Currency, amount);
 							}
 							else
 							{
-								MoneyController.Pay(Currency, -num).Catch(delegate(Exception e)
+								MoneyController.Pay(Currency, -amount).Catch(delegate(Exception e)
 								{
 									ShellLog.LogError(e);
 								});
