@@ -13,8 +13,7 @@ public class MyShopManager : Shop.ShopManager<MyPlayerCell, MySkin> {
 	private void Start() {
 		Init(() => {
 			Debug.LogWarning("Shop done loading!");
-			var s = selected;
-			Debug.Log(s.GetScriptable().name);
+			Debug.Log(selected.GetScriptable().name);
 		});
 		AchievementManager.Instance.Init();
 		// Polled until true; UpdateShopUI relies on selected being set by then.

@@ -19,8 +19,7 @@ public class MySkin : Shop.Skin<MyPlayerCell, MySkin> {
 	/// Throws if the skin has no matching scriptable, so call it only after IsReady.
 	/// </summary>
 	public override SkinType GetType() {
-		var script = (MyPlayerSkinScriptable)GetScriptable();
-		return script.type;
+		return ((MyPlayerSkinScriptable)GetScriptable()).type;
 	}
 
 	/// <summary>

@@ -45,7 +45,6 @@ public class PhysicsPlayerCell : PlayerCell<PhysicsPlayerCell, PhysicsSkin> {
 			Debug.LogError(error);
 			return;
 		}
-		var script = s.GetScriptable() as MyPlayerSkinScriptable;
 		var shopManager = SerializedSingleton<ShopManager<PhysicsPlayerCell, PhysicsSkin>>.Instance as PhysicsShopManager;
 		
 		// Owned and locked skins both get a preview; the ownership flag tells the preview which.
@@ -71,7 +70,6 @@ public class PhysicsPlayerCell : PlayerCell<PhysicsPlayerCell, PhysicsSkin> {
 		}
 		// Skins of type None open a preview instead of an unlock flow.
 		if (s.GetType() == SkinType.None) {
-			var script = s.GetScriptable() as MyPlayerSkinScriptable;
 			var shopManager = SerializedSingleton<ShopManager<PhysicsPlayerCell, PhysicsSkin>>.Instance as PhysicsShopManager;
 			shopManager.skinPreview.InstantiatePreview(s as PhysicsSkin, s.product.IsOwned);
 		}

@@ -20,10 +20,10 @@ namespace SausageFlip
             base.Awake();
 
             listenerRef = gameObject.AddComponent<ComponentListenerRef>();
-            EventDispatcher.Listen<bool>(listenerRef, "StartGame", new System.Action<bool>((val) =>
+            EventDispatcher.Listen<bool>(listenerRef, "StartGame", (val) =>
             {
                 GameEvents.OpenMenu("InGame");
-            }), null);
+            }, null);
 
             EventDispatcher.Listen<int>(listenerRef, "SpawnLevel", (index) =>
             {

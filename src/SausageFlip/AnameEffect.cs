@@ -19,10 +19,10 @@ namespace SausageFlip
             Input.gyro.enabled = true;
             // Disabling only stops Update, so the StartGame listener still resets gravity.
             enabled = SystemInfo.supportsGyroscope;
-            EventDispatcher.Listen<bool>(this, "StartGame", new System.Action<bool>((res) =>
+            EventDispatcher.Listen<bool>(this, "StartGame", (res) =>
             {
                 Physics2D.gravity = gravity;
-            }), null);
+            }, null);
         }
 
         private void Update()

@@ -46,7 +46,7 @@ namespace SausageFlip
             cameraOffset = new Vector2(proCamera2D.OffsetX, proCamera2D.OffsetY);
             // On each spawn the camera follows the player, its offset is restored, it snaps into
             // place, then zooms to 16 over 2 s.
-            EventDispatcher.Listen<GameObject>(listenerRef, "SpawnPlayer", new System.Action<GameObject>((player) =>
+            EventDispatcher.Listen<GameObject>(listenerRef, "SpawnPlayer", (player) =>
             {
                 Transform target = player.GetComponent<SausageDash>().cameraTarget;
                 // Each spawn adds a target; earlier players' targets are not removed here.
@@ -58,7 +58,7 @@ namespace SausageFlip
                 ResetPosition();
 
                 LerpSize(16, 2);
-            }), null);
+            }, null);
         }
 
 		public void ResetOffset()

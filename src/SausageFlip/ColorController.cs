@@ -61,17 +61,15 @@ namespace SausageFlip
             
             camera.backgroundColor = theme.backgroundColor;
 
-            Color backgroundElementsColor = theme.backgroundElementsColor;
             // These are shared material assets, so every renderer using them changes at once; in
             // the editor the change stays in the asset.
-            backgroundElementsMaterial.SetColor("_Color", backgroundElementsColor);
+            backgroundElementsMaterial.SetColor("_Color", theme.backgroundElementsColor);
 
             Color stickyColor = theme.stickyGPEColor;
             stickyGPEBlockMaterial.SetColor("_Color", stickyColor);
             stickyGPECircleMaterial.SetColor("_Color", stickyColor);
 
-            Color ghostColor = theme.bouncyGPEColor;
-            bouncyGPEMaterial.SetColor("_Color", ghostColor);
+            bouncyGPEMaterial.SetColor("_Color", theme.bouncyGPEColor);
 
             backgroundPattern.sprite = theme.backgroundPattern;
         }

@@ -143,7 +143,7 @@ namespace Shop {
 				// other type.
 				if (t == SkinType.None) continue;//basic
 				var cat = playerCellHolder[t];
-				var playerCell = (PlayerCell<TCell, TSkin>)Instantiate(playerCellPrefab, Vector3.zero, Quaternion.identity, cat);
+				var playerCell = Instantiate(playerCellPrefab, Vector3.zero, Quaternion.identity, cat);
 				playerCell.transform.SetSiblingIndex(999);
 				playerCell.skin = asset;
 				asset.cell = playerCell;

@@ -52,7 +52,7 @@ namespace AlreNor.Services.ExternalServices.Ads
             // with a max of 30, at unscaled time 5 the elapsed value is 35, which exceeds 30.
             _lastTimeInterstitial = enableFirstAds ? -maxDelayBetweenInterstitial : 0f;
             _nbGamesBetweenInterstitial = nbGamesBetweenInterstitial;
-            _nbGamesCount = (int)DataCache.GetValue(NbGamesCountKey, 0);
+            _nbGamesCount = DataCache.GetValue(NbGamesCountKey, 0);
             NbInterstitialShown = 0;
             
             _provider = new IronSourceProvider();
@@ -723,11 +723,9 @@ namespace AlreNor.Services.ExternalServices.Ads
         {
             WaitForSecondsRealtime waiting = new WaitForSecondsRealtime(0.1f);
 
-            int cpt = 0;
             while (_provider != null && !_provider.IsSDKInitialized())
             {
                 yield return waiting;
-                cpt++;
             }
             // One more 0.1 s wait follows, even when the SDK was ready at the first check.
             yield return waiting;

@@ -61,7 +61,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
                 return;
             }
 
-            GameAnalytics.NewDesignEvent(key, parameters.ContainsKey("value") ? (float)parameters["value"] : (float)1);
+            GameAnalytics.NewDesignEvent(key, parameters.ContainsKey("value") ? (float)parameters["value"] : 1f);
         }   
     }
 }

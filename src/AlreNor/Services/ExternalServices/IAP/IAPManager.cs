@@ -197,8 +197,7 @@ namespace AlreNor.Services.ExternalServices.IAP
             var payload = (string)receipt["Payload"];
 
             var ProductId = purchaseEventArgs.purchasedProduct.definition.id;
-            var UnitPrice = 0.0;
-            UnitPrice = (double)purchaseEventArgs.purchasedProduct.metadata.localizedPrice;
+            var UnitPrice = (double)purchaseEventArgs.purchasedProduct.metadata.localizedPrice;
 
             var json_dict = (Dictionary<string, object>)MiniJson.JsonDecode(payload);
             if (json_dict == null)

@@ -275,9 +275,7 @@ namespace AlreNor.Services.MetaGame.CrossPromotion
                 return null;
 
             // The device's unique identifier is sent as advertising_id on every click link.
-            string advertisingId = String.Empty;
-
-            advertisingId =  UnityEngine.SystemInfo.deviceUniqueIdentifier;
+            string advertisingId = UnityEngine.SystemInfo.deviceUniqueIdentifier;
 
             // The site id is the application slug when ApplicationController has an application,
             // otherwise the Unity bundle identifier.
@@ -324,7 +322,6 @@ namespace AlreNor.Services.MetaGame.CrossPromotion
         public override void Init(AlreNor.Libs.JSON.JSONObject json)
 		{
             this.CreativeId = json["creative_id"];
-            this.Url = json["url"].AsString;
             this.Url = json["url"].AsString;
             // Rewrites regional S3 host paths into the matching short host names, one for the
             // production bucket and one for the staging bucket.
@@ -738,8 +735,8 @@ namespace AlreNor.Services.MetaGame.CrossPromotion
             // Scales the format's size to fit inside the scaled screen while keeping its aspect
             // ratio. Example: on a 1080x1920 screen at 0.8, a 900x1500 popup gets ratios 0.96 and
             // 1.024; the smaller one wins, giving 864x1440.
-            var ratioWidth = ((float)UnityEngine.Screen.width) * widthScale / _promotion.FormatConfig.Width;
-            var ratioHeight = ((float)UnityEngine.Screen.height) * heightScale / _promotion.FormatConfig.Height;
+            var ratioWidth = UnityEngine.Screen.width * widthScale / _promotion.FormatConfig.Width;
+            var ratioHeight = UnityEngine.Screen.height * heightScale / _promotion.FormatConfig.Height;
 
             transform.sizeDelta = new UnityEngine.Vector2(_promotion.FormatConfig.Width, _promotion.FormatConfig.Height) * (ratioWidth < ratioHeight ? ratioWidth : ratioHeight);
         }

@@ -96,8 +96,7 @@ namespace AlreNor.Services.MetaGame.Money
 			}
 			catch (Exception ex)
 			{
-				Exception baseException = ex.GetBaseException();
-				return Promise<WalletView>.Rejected(baseException);
+				return Promise<WalletView>.Rejected(ex.GetBaseException());
 			}
 			WalletView wallet = myLocalProfile.GetWallet(currency);
 			EventDispatcher.Trigger(currency + "WalletChanged", wallet);

@@ -27,11 +27,11 @@ namespace AlreNor.Services.MetaGame.Money.Unity
 			{
 				CurrencyName.text = Currency.ToString();
 			}
-			if (!(AddButton == null))
+			if (AddButton != null)
 			{
 				AddButton.onClick.AddListener(delegate
 				{
-					if (!(InputField == null))
+					if (InputField != null)
 					{
 						int.TryParse(InputField.text, out int amount);
 						if (amount != 0)
