@@ -157,11 +157,11 @@ namespace AlreNor.Services.GamingCloud
 
             // The Fastfile takes the build company; the Appfile takes the Android app id and the
             // Apple account identifiers.
-            FastlaneFileGenerator.CreateFastFile(application, BuildCompany, "fastlane/Fastfile");
+            FastlaneFileGenerator.CreateFastFile(application, BuildCompany, FastFilePath);
             FastlaneFileGenerator.CreateAppFile(
                 application.AndroidAppId,
                 AppleId, ItcTeamId, TeamId,
-                "fastlane/Appfile");
+                AppFilePath);
 
         }
     }
