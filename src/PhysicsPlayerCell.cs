@@ -19,15 +19,15 @@ public class PhysicsPlayerCell : PlayerCell<PhysicsPlayerCell, PhysicsSkin> {
 	public GameObject rewardedIcon;
 	public Button button;
 
-	ComponentListenerRef lref;
+	ComponentListenerRef listenerRef;
 
 	public PhysicsPlayerCell() { }
 
 	public void Awake() {
-		lref = this.gameObject.AddComponent<ComponentListenerRef>();
+		listenerRef = this.gameObject.AddComponent<ComponentListenerRef>();
 		// Only locked rewarded cells listen for ad availability changes.
 		if (skin.GetType() == SkinType.Rewarded && skin.product.IsOwned == false) {
-			EventDispatcher.Listen<bool>(lref, "RewardedVideoAvailability", UpdateRewardedLoadingUI);
+			EventDispatcher.Listen<bool>(listenerRef, "RewardedVideoAvailability", UpdateRewardedLoadingUI);
 		}
 	}
 
